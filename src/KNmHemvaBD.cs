@@ -144,18 +144,18 @@ namespace KNmHemvaBD
 
         public Object AS_DataRequest(string ProviderName, Object Data)
         {
-            object[] l_Data;
-            // Anything that is not DBNull is cast straight to object[]. A scalar throws
-            // InvalidCastException, which the catch-all turns into a COM error.
-            if (!(Data is DBNull))
-                l_Data = (object[])Data;
-            else
-            {
-                l_Data = new object[1];
-                l_Data[0] = "";
-            }
+            object[] l_Data = null;
             try
             {
+                // Anything that is not DBNull is cast straight to object[]. A scalar throws
+                // InvalidCastException, which the catch-all turns into a COM error.
+                if (!(Data is DBNull))
+                    l_Data = (object[])Data;
+                else
+                {
+                    l_Data = new object[1];
+                    l_Data[0] = "";
+                }
                 return com.AS_DataRequest(ProviderName, l_Data);
             }
             catch (FaultException E1)
