@@ -18,7 +18,8 @@ namespace AppServer
         public Host() : base(typeof(AppServer)) { }
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Single)]
+    // Mono sends a FaultException's own text only with IncludeExceptionDetailInFaults.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Single, IncludeExceptionDetailInFaults = true)]
     public class AppServer : IKNmHemvaWCF
     {
         static readonly Dictionary<string, byte[]> packets = new Dictionary<string, byte[]>();
