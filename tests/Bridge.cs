@@ -3,6 +3,10 @@ using System.ServiceModel;
 using KNmHemvaBD;
 using Xunit;
 
+// Mono's reading of the WCF client config is not safe on several threads at once, and the COM client
+// calls from one thread, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace KNmHemvaBD.Tests
 {
     /// <summary>
