@@ -20,9 +20,8 @@ namespace KNmHemvaBD.Tests
         public static KNmHemva Connect(int port, int idleSeconds = 600)
         {
             string address = "net.tcp://127.0.0.1:" + port + "/KNmHemvaWCF";
-            lock (hosts)
-                if (!hosts.ContainsKey(address))
-                    hosts[address] = AppServer.AppServer.Open(address, idleSeconds);
+            if (!hosts.ContainsKey(address))
+                hosts[address] = AppServer.AppServer.Open(address, idleSeconds);
             KNmHemva bridge = new KNmHemva();
             bridge.Set_Appserver("NetTcpBinding_IKNmHemvaWCF", address);
             return bridge;
