@@ -74,13 +74,12 @@ namespace KNmHemvaBD
                     return DBNull.Value;
                 return l_oReturn;
             }
-            catch (TimeoutException)
+            catch (TimeoutException E3)
             {
+                // The server may have applied the update before the reply timed out, so it is not
+                // sent again: the channel is rebuilt and the caller gets the inactivity message.
                 InicializaServer();
-                Object l_oReturn = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (l_oReturn == null)
-                    return DBNull.Value;
-                return l_oReturn;
+                throw new COMException(E3.GetType().FullName + Message);
             }
             catch (Exception E4)
             {
@@ -510,14 +509,12 @@ namespace KNmHemvaBD
                 pDataOUT = l_pDataOUT;
                 return l_return;
             }
-            catch (TimeoutException)
+            catch (TimeoutException E3)
             {
+                // The statement may have run on the server before the reply timed out, so it is
+                // not run again.
                 InicializaServer(); ;
-                object[] l_pDataIN = (object[])pDataIN;
-                object[] l_pDataOUT;
-                int  l_return = com.EjecutarSQL(l_pDataIN, out  l_pDataOUT, out  pStError);
-                pDataOUT = l_pDataOUT;
-                return l_return;
+                throw new COMException(E3.GetType().FullName + "  " + Message);
             }
             catch (Exception E4)
             {

@@ -22,7 +22,7 @@ namespace KNmHemvaBD.Tests
         }
 
         [Fact]
-        public void DroppedSession_IsRebuiltAndTheCallResent()
+        public void DroppedSession_IsRebuiltAndTheReadResent()
         {
             KNmHemva bridge = Bridge.LoggedIn(Port, 1);
             int errorCount, recsOut;
@@ -32,10 +32,6 @@ namespace KNmHemvaBD.Tests
             PastIdle();
             object parameters = "p";
             Assert.Equal(packet, bridge.AS_GetRecords("Nomina", -1, out recsOut, 0, "", ref parameters, ref ownerData));
-            PastIdle();
-            Assert.Equal(DBNull.Value, bridge.AS_ApplyUpdates("Nomina", packet, 0, out errorCount, ref ownerData));
-            PastIdle();
-            Assert.Equal(0, bridge.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         }
 
         [Fact]
@@ -44,6 +40,18 @@ namespace KNmHemvaBD.Tests
             KNmHemva bridge = Bridge.LoggedIn(Port, 1);
             PastIdle();
             COMException dropped = Assert.Throws<COMException>(() => bridge.AS_GetProviderNames());
+            Assert.Contains("El tiempo de inactividad ha sido superado", dropped.Message);
+
+            // Under Mono a dropped session times out, as a slow reply does: an update or a statement
+            // that may have been applied is not sent again, and the session is rebuilt.
+            bridge = Bridge.LoggedIn(Port, 1);
+            PastIdle();
+            int errorCount;
+            dropped = Assert.Throws<COMException>(() => bridge.AS_ApplyUpdates("Recibos", Encoding.UTF8.GetBytes("1;Ana\n"), 0, out errorCount, ref ownerData));
+            Assert.Contains("El tiempo de inactividad ha sido superado", dropped.Message);
+            Assert.Contains("no tiene datos", Assert.Throws<COMException>(() => bridge.AS_GetParams("Recibos", ref ownerData)).Message);
+            PastIdle();
+            dropped = Assert.Throws<COMException>(() => bridge.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Contains("El tiempo de inactividad ha sido superado", dropped.Message);
 
             // A login on the dropped channel answers 0 with the error text instead of throwing.
