@@ -42,7 +42,7 @@ namespace KNmHemvaBD.Tests
             COMException dropped = Assert.Throws<COMException>(() => bridge.AS_GetProviderNames());
             Assert.Contains("El tiempo de inactividad ha sido superado", dropped.Message);
 
-            // Under Mono a dropped session times out, as a slow reply does: an update or a statement
+            // Under Mono a dropped session times out, as a slow reply does: an update or statement
             // that may have been applied is not sent again, and the session is rebuilt.
             bridge = Bridge.LoggedIn(Port, 1);
             PastIdle();
