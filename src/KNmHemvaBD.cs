@@ -540,12 +540,14 @@ namespace KNmHemvaBD
 
         /// <summary>
         /// These values are stored so that InicializaServer can rebuild the same channel after a
-        /// failure. The previous channel is replaced without being closed.
+        /// failure. The previous channel is aborted before it is replaced, so its session is freed.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((IClientChannel)com).Abort();
 
             // The service contract requires a session. A new channel therefore starts a new server
             // session, which is why a login has to follow.
