@@ -15,7 +15,7 @@ namespace KNmHemvaBD
     [ComVisible(true)]
     public interface IAppServerComBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string endpointName, string address);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -40,8 +40,8 @@ namespace KNmHemvaBD
         private Object g_data_in;
         private Object g_data_out;
         private String g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_endpointName;
+        private String g_address;
 
         /// <summary>
         /// This user-facing text is appended to timeout and communication errors, so the client can
@@ -530,7 +530,7 @@ namespace KNmHemvaBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_endpointName, g_address);
             // This calls the public ProgramLogin, which catches communication and timeout errors
             // and returns 0 with the text in g_Txterror. So a reconnect that cannot reach the
             // server does not throw here, and the caller's retry runs against the new channel.
@@ -542,16 +542,16 @@ namespace KNmHemvaBD
         /// These values are stored so that InicializaServer can rebuild the same channel after a
         /// failure. The previous channel is aborted before it is replaced, so its session is freed.
         /// </summary>
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String endpointName, String address)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_endpointName = endpointName;
+            g_address = address;
             if (com != null)
                 ((IClientChannel)com).Abort();
 
             // The service contract requires a session. A new channel therefore starts a new server
             // session, which is why a login has to follow.
-            this.com = new ServiceWrapper<KNmHemvaBD.ServiceReference.IKNmHemvaWCF>(valueA,valueB).Channel;
+            this.com = new ServiceWrapper<KNmHemvaBD.ServiceReference.IKNmHemvaWCF>(endpointName, address).Channel;
         }
 
         /// <summary>
