@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
-using KNmHemvaBD;
-using Microsoft.Win32;
 using KactusDiscovery;
 
 namespace KNmHemvaBD
