@@ -93,13 +93,12 @@ namespace KNmHemvaBD
 
             // A DBNull parameter becomes an empty string. It is then wrapped below as a
             // one-element array, because the service expects object[].
-            if ((Params is DBNull))
+            if (Params is DBNull)
                 Params = "";
 
             object[] l_Params;
-            // A lone value is wrapped in a one-element array. For example, Params = 5 is sent as {
-            // 5 }.
-            if (Params is object[] && !(Params is DBNull))
+            // A lone value is wrapped in a one-element array. For example, Params = 5 is sent as { 5 }.
+            if (Params is object[])
                 l_Params = (object[])Params;
             else
             {
@@ -436,8 +435,7 @@ namespace KNmHemvaBD
             try
             {
                 object[] l_pDataIN = (object[])pDataIN;
-                int l_return = com.GenerarRMT(l_pDataIN);
-                return l_return;
+                return com.GenerarRMT(l_pDataIN);
             }
             catch (FaultException E1)
             {
@@ -511,7 +509,7 @@ namespace KNmHemvaBD
             {
                 // The statement may have run on the server before the reply timed out, so it is
                 // not run again.
-                InicializaServer(); ;
+                InicializaServer();
                 throw new COMException(E3.GetType().FullName + "  " + Message);
             }
             catch (Exception E4)
